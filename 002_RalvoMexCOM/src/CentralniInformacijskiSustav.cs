@@ -250,14 +250,16 @@ namespace RalvoMex.COM
             // opened.
             xmlDocumentZaPotpis.LoadXml(xml);
             // The certificate is read from a file with its password on every call. Nothing in this
-            // class caches it between calls.
-            X509Certificate2 certifikat = RalvoMex.CentralniInformacijskiSustav.DohvatiCertifikat(certifikatDatoteka,
-                                                                                                        zaporka);
-            // Signs the loaded document in place, so the returned InnerXml is only the signed form
-            // if Fiskalizacija20PotpisiXmlDokument changes this same XmlDocument rather than
-            // building a new one.
-            RalvoMex.CentralniInformacijskiSustav.Fiskalizacija20PotpisiXmlDokument(xmlDocumentZaPotpis,
-                                                                                        certifikat);
+            // class caches it between calls; it is released once the document is signed.
+            using (X509Certificate2 certifikat = RalvoMex.CentralniInformacijskiSustav.DohvatiCertifikat(certifikatDatoteka,
+                                                                                                        zaporka))
+            {
+                // Signs the loaded document in place, so the returned InnerXml is only the signed form
+                // if Fiskalizacija20PotpisiXmlDokument changes this same XmlDocument rather than
+                // building a new one.
+                RalvoMex.CentralniInformacijskiSustav.Fiskalizacija20PotpisiXmlDokument(xmlDocumentZaPotpis,
+                                                                                            certifikat);
+            }
             // InnerXml carries no XML declaration of its own unless the input had one. The caller
             // gets the document as a string because COM clients cannot take an XmlDocument.
             return xmlDocumentZaPotpis.InnerXml;

@@ -45,13 +45,14 @@ namespace RalvoMex
 
         public static string FinaEchoMsg(string certifikatDatoteka, string zaporka, string izdavateljId)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateEchoMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateEchoMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         /// <summary>
@@ -65,16 +66,17 @@ namespace RalvoMex
             // the certificate file is opened.
             inv.Load(xmlInvoiceDatoteka);
 
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                UBLSignerXAdES signer = new UBLSignerXAdES();
+                string encodedInvoice = Convert.ToBase64String(signer.SignUBLDocument(inv, certificate));
 
-            UBLSignerXAdES signer = new UBLSignerXAdES();
-            string encodedInvoice = Convert.ToBase64String(signer.SignUBLDocument(inv, certificate));
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateSendB2BInvoiceMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), encodedInvoice, izdavateljId, primateljId, primateljPJ, primateljGLN, brojRacunaIzdavatelja);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateSendB2BInvoiceMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), encodedInvoice, izdavateljId, primateljId, primateljPJ, primateljGLN, brojRacunaIzdavatelja);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         /// <summary>
@@ -85,137 +87,149 @@ namespace RalvoMex
             XmlDocument inv = new XmlDocument();
             inv.Load(xmlInvoiceDatoteka);
 
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                UBLSignerXAdES signer = new UBLSignerXAdES();
+                string encodedInvoice = Convert.ToBase64String(signer.SignUBLDocument(inv, certificate));
 
-            UBLSignerXAdES signer = new UBLSignerXAdES();
-            string encodedInvoice = Convert.ToBase64String(signer.SignUBLDocument(inv, certificate));
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateSendB2BInvoiceReportingMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), encodedInvoice, izdavateljId, primateljId, primateljPJ, primateljGLN, brojRacunaIzdavatelja);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateSendB2BInvoiceReportingMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), encodedInvoice, izdavateljId, primateljId, primateljPJ, primateljGLN, brojRacunaIzdavatelja);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaGetB2BOutgoingInvoiceStatusMsg(string certifikatDatoteka, string zaporka, string izdavateljId, string invoiceId, string invoiceYear)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BOutgoingInvoiceStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId, invoiceYear);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BOutgoingInvoiceStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId, invoiceYear);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaEchoBuyerMsg(string certifikatDatoteka, string zaporka, string buyerId)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateEchoBuyerMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), buyerId);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateEchoBuyerMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), buyerId);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaGetB2BIncomingInvoiceListMsg(string certifikatDatoteka, string zaporka, string primateljId, string filterRazdobljeOd, string filterRazdobljeDo)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BIncomingInvoiceListMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), primateljId, filterRazdobljeOd, filterRazdobljeDo);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BIncomingInvoiceListMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), primateljId, filterRazdobljeOd, filterRazdobljeDo);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaGetB2BOutgoingInvoiceListMsg(string certifikatDatoteka, string zaporka, string izdavateljId, string filterRazdobljeOd, string filterRazdobljeDo)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BOutgoingInvoiceListMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, filterRazdobljeOd, filterRazdobljeDo);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BOutgoingInvoiceListMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, filterRazdobljeOd, filterRazdobljeDo);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaGetB2BIncomingInvoiceMsg(string certifikatDatoteka, string zaporka, string izdavateljId, string invoiceId)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BIncomingInvoiceMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BIncomingInvoiceMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaGetB2BOutgoingInvoiceMsg(string certifikatDatoteka, string zaporka, string izdavateljId, string invoiceId)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BOutgoingInvoiceMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BOutgoingInvoiceMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaGetReceiverListMsg(string certifikatDatoteka, string zaporka, string izdavateljId, string receiverId)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetReceiverListMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, receiverId);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetReceiverListMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, receiverId);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaChangeB2BIncomingInvoiceStatusMsg(string certifikatDatoteka, string zaporka, string primateljId, string invoiceId, string invoiceStatusStatusCode, string invoiceStatusCodeReason, string invoiceStatusNote)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateChangeB2BIncomingInvoiceStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), primateljId, invoiceId, invoiceStatusStatusCode, invoiceStatusCodeReason, invoiceStatusNote);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateChangeB2BIncomingInvoiceStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), primateljId, invoiceId, invoiceStatusStatusCode, invoiceStatusCodeReason, invoiceStatusNote);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaChangeB2BOutgoingInvoiceStatusMsg(string certifikatDatoteka, string zaporka, string izdavateljId, string invoiceId, string invoiceStatusStatusCode, string invoiceStatusPayedDate, string invoiceStatusPayedAmount, string invoiceStatusPaymentMeansCode)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateChangeB2BOutgoingInvoiceStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId, invoiceStatusStatusCode, invoiceStatusPayedDate, invoiceStatusPayedAmount, invoiceStatusPaymentMeansCode);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateChangeB2BOutgoingInvoiceStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId, invoiceStatusStatusCode, invoiceStatusPayedDate, invoiceStatusPayedAmount, invoiceStatusPaymentMeansCode);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaGetB2BIncomingInvoiceFiskStatusMsg(string certifikatDatoteka, string zaporka, string primateljId, string invoiceId)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BIncomingInvoiceFiskStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), primateljId, invoiceId);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BIncomingInvoiceFiskStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), primateljId, invoiceId);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         public static string FinaGetB2BOutgoingInvoiceFiskStatusMsg(string certifikatDatoteka, string zaporka, string izdavateljId, string invoiceId)
         {
-            X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka);
+            using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
+            {
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BOutgoingInvoiceFiskStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId);
 
-            XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BOutgoingInvoiceFiskStatusMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId);
+                XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
-            XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
-
-            return signedDoc.OuterXml;
+                return signedDoc.OuterXml;
+            }
         }
 
         /// <summary>
@@ -268,6 +282,7 @@ namespace RalvoMex
 
                 // kreiranje potpisa
                 signedXml.ComputeSignature();
+                signedXml.SigningKey.Dispose();
 
                 // GetXml returns an element owned by another document, hence the ImportNode before
                 // appending.

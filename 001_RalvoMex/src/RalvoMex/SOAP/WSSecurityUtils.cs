@@ -88,6 +88,7 @@ namespace RalvoMex.SOAP
                 signedXml.KeyInfo = keyInfo;
 
                 signedXml.ComputeSignature();
+                signedXml.SigningKey.Dispose();
 
                 securityElement.AppendChild(soapEnvelopeDocument.ImportNode(signedXml.GetXml(), true));
             }

@@ -96,6 +96,7 @@ namespace RalvoMex.UBL
                 signedXml.AddObject(dataObject);
 
                 signedXml.ComputeSignature();
+                signedXml.SigningKey.Dispose();
 
                 XmlNode signatureInformation = dokument.GetElementsByTagName("SignatureInformation", SacNamespace).Item(0);
                 signatureInformation.AppendChild(dokument.ImportNode(signedXml.GetXml(), true));
