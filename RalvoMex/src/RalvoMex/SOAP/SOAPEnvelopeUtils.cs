@@ -253,19 +253,19 @@ namespace RalvoMex.SOAP
 
             // Tijelo Poruke
             XmlElement dataElement = soapEnvelopeDocument.CreateElement("gois", "Data", "http://fina.hr/eracun/b2b/pki/GetB2BOutgoingInvoiceStatus/v0.1");
-            XmlElement getIncomingInvoiceInfoElement = soapEnvelopeDocument.CreateElement("gois", "B2BOutgoingInvoiceStatus", "http://fina.hr/eracun/b2b/pki/GetB2BOutgoingInvoiceStatus/v0.1");
+            XmlElement b2bOutgoingInvoiceStatusElement = soapEnvelopeDocument.CreateElement("gois", "B2BOutgoingInvoiceStatus", "http://fina.hr/eracun/b2b/pki/GetB2BOutgoingInvoiceStatus/v0.1");
 
             XmlElement supplierInvoiceIDElement = soapEnvelopeDocument.CreateElement("gois", "SupplierInvoiceID", "http://fina.hr/eracun/b2b/pki/GetB2BOutgoingInvoiceStatus/v0.1");
             // The invoice number and year are written as supplied strings; no conversion or range
             // check is done.
             supplierInvoiceIDElement.InnerText = invoiceId;
-            getIncomingInvoiceInfoElement.AppendChild(supplierInvoiceIDElement);
+            b2bOutgoingInvoiceStatusElement.AppendChild(supplierInvoiceIDElement);
 
             XmlElement invoiceYearElement = soapEnvelopeDocument.CreateElement("gois", "InvoiceYear", "http://fina.hr/eracun/b2b/pki/GetB2BOutgoingInvoiceStatus/v0.1");
             invoiceYearElement.InnerText = invoiceYear;
-            getIncomingInvoiceInfoElement.AppendChild(invoiceYearElement);
+            b2bOutgoingInvoiceStatusElement.AppendChild(invoiceYearElement);
 
-            dataElement.AppendChild(getIncomingInvoiceInfoElement);
+            dataElement.AppendChild(b2bOutgoingInvoiceStatusElement);
             messageElement.AppendChild(dataElement);
 
             XmlElement bodyElement = soapEnvelopeDocument.GetElementsByTagName("Body", "http://schemas.xmlsoap.org/soap/envelope/").Item(0) as XmlElement;
@@ -422,7 +422,7 @@ namespace RalvoMex.SOAP
             messageElement.AppendChild(CreateHeaderSupplier(soapEnvelopeDocument, "9934:" + supplierId, "50041", "50041"));
 
             XmlElement dataElement = soapEnvelopeDocument.CreateElement("grl", "Data", "http://fina.hr/eracun/b2b/sync/GetReceiverList/v0.1");
-            XmlElement outgoingInvoiceListElement = soapEnvelopeDocument.CreateElement("grl", "ReceiverList", "http://fina.hr/eracun/b2b/sync/GetReceiverList/v0.1");
+            XmlElement receiverListElement = soapEnvelopeDocument.CreateElement("grl", "ReceiverList", "http://fina.hr/eracun/b2b/sync/GetReceiverList/v0.1");
 
             // The Filter subtree uses the "grl" prefix bound to the components namespace, so a
             // local xmlns:grl redeclaration is emitted from here down.
@@ -438,9 +438,9 @@ namespace RalvoMex.SOAP
             searchValueElement.InnerText = "HR" + receiverId;
             textSearchElement.AppendChild(searchValueElement);
             filterElement.AppendChild(textSearchElement);
-            outgoingInvoiceListElement.AppendChild(filterElement);
+            receiverListElement.AppendChild(filterElement);
 
-            dataElement.AppendChild(outgoingInvoiceListElement);
+            dataElement.AppendChild(receiverListElement);
             messageElement.AppendChild(dataElement);
 
             XmlElement bodyElement = soapEnvelopeDocument.GetElementsByTagName("Body", "http://schemas.xmlsoap.org/soap/envelope/").Item(0) as XmlElement;
@@ -553,14 +553,14 @@ namespace RalvoMex.SOAP
             messageElement.AppendChild(CreateHeaderBuyer(soapEnvelopeDocument, "9934:" + buyerId, "9109", "9109"));
 
             XmlElement dataElement = soapEnvelopeDocument.CreateElement("giifs", "Data", "http://fina.hr/eracun/b2b/GetB2BIncomingInvoiceFiskStatus/v0.1");
-            XmlElement b2bIncomingInvoiceStatusElement = soapEnvelopeDocument.CreateElement("giifs", "B2BIncomingInvoiceFiskStatus", "http://fina.hr/eracun/b2b/GetB2BIncomingInvoiceFiskStatus/v0.1");
+            XmlElement b2bIncomingInvoiceFiskStatusElement = soapEnvelopeDocument.CreateElement("giifs", "B2BIncomingInvoiceFiskStatus", "http://fina.hr/eracun/b2b/GetB2BIncomingInvoiceFiskStatus/v0.1");
 
             // InvoiceID is written unchanged inside the fiscalisation status request.
             XmlElement invoiceIDElement = soapEnvelopeDocument.CreateElement("giifs", "InvoiceID", "http://fina.hr/eracun/b2b/GetB2BIncomingInvoiceFiskStatus/v0.1");
             invoiceIDElement.InnerText = invoiceId;
-            b2bIncomingInvoiceStatusElement.AppendChild(invoiceIDElement);
+            b2bIncomingInvoiceFiskStatusElement.AppendChild(invoiceIDElement);
 
-            dataElement.AppendChild(b2bIncomingInvoiceStatusElement);
+            dataElement.AppendChild(b2bIncomingInvoiceFiskStatusElement);
             messageElement.AppendChild(dataElement);
 
             XmlElement bodyElement = soapEnvelopeDocument.GetElementsByTagName("Body", "http://schemas.xmlsoap.org/soap/envelope/").Item(0) as XmlElement;
@@ -576,14 +576,14 @@ namespace RalvoMex.SOAP
             messageElement.AppendChild(CreateHeaderSupplier(soapEnvelopeDocument, "9934:" + supplierId, "9111", "9111"));
 
             XmlElement dataElement = soapEnvelopeDocument.CreateElement("goifs", "Data", "http://fina.hr/eracun/b2b/GetB2BOutgoingInvoiceFiskStatus/v0.1");
-            XmlElement b2bOutgoingInvoiceStatusElement = soapEnvelopeDocument.CreateElement("goifs", "B2BOutgoingInvoiceFiskStatus", "http://fina.hr/eracun/b2b/GetB2BOutgoingInvoiceFiskStatus/v0.1");
+            XmlElement b2bOutgoingInvoiceFiskStatusElement = soapEnvelopeDocument.CreateElement("goifs", "B2BOutgoingInvoiceFiskStatus", "http://fina.hr/eracun/b2b/GetB2BOutgoingInvoiceFiskStatus/v0.1");
 
             // The invoice ID is copied verbatim, as in the incoming fiscalisation status request.
             XmlElement invoiceIDElement = soapEnvelopeDocument.CreateElement("goifs", "InvoiceID", "http://fina.hr/eracun/b2b/GetB2BOutgoingInvoiceFiskStatus/v0.1");
             invoiceIDElement.InnerText = invoiceId;
-            b2bOutgoingInvoiceStatusElement.AppendChild(invoiceIDElement);
+            b2bOutgoingInvoiceFiskStatusElement.AppendChild(invoiceIDElement);
 
-            dataElement.AppendChild(b2bOutgoingInvoiceStatusElement);
+            dataElement.AppendChild(b2bOutgoingInvoiceFiskStatusElement);
             messageElement.AppendChild(dataElement);
 
             XmlElement bodyElement = soapEnvelopeDocument.GetElementsByTagName("Body", "http://schemas.xmlsoap.org/soap/envelope/").Item(0) as XmlElement;
