@@ -148,11 +148,11 @@ namespace RalvoMex
             }
         }
 
-        public static string FinaGetB2BIncomingInvoiceMsg(string certifikatDatoteka, string zaporka, string izdavateljId, string invoiceId)
+        public static string FinaGetB2BIncomingInvoiceMsg(string certifikatDatoteka, string zaporka, string primateljId, string invoiceId)
         {
             using (X509Certificate2 certificate = DohvatiCertifikat(certifikatDatoteka, zaporka))
             {
-                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BIncomingInvoiceMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), izdavateljId, invoiceId);
+                XmlDocument xdoc = SOAPEnvelopeUtils.CreateGetB2BIncomingInvoiceMsg(SOAPEnvelopeUtils.CreateSOAPEnvelope(), primateljId, invoiceId);
 
                 XmlDocument signedDoc = WSSecurityUtils.SignSOAPEnvelope(xdoc, certificate);
 
