@@ -253,9 +253,6 @@ namespace RalvoMex
                 // different envelope.
                 signedXml.SignedInfo.CanonicalizationMethod = SignedXml.XmlDsigExcC14NTransformUrl;
 
-                // Nothing is set on this transform, so inclusive namespace prefixes stay empty.
-                XmlDsigExcC14NTransform canonMethod = (XmlDsigExcC14NTransform)signedXml.SignedInfo.CanonicalizationMethodObject;
-
                 // kreiranje pojedinačnog potpisa sa postavkama
                 signedXml.SignedInfo.SignatureMethod = SignedXml.XmlDsigRSASHA256Url;
                 KeyInfo kinfo = new KeyInfo();
@@ -286,10 +283,10 @@ namespace RalvoMex
 
                 // GetXml returns an element owned by another document, hence the ImportNode before
                 // appending.
-                XmlElement dpi = signedXml.GetXml();
+                XmlElement signatureElement = signedXml.GetXml();
 
                 // Vrati dokument u kojem se, na željenom mjestu, nalazi Signature element
-                dokument.GetElementsByTagName("soapenv:Body").Item(0).FirstChild.AppendChild(dokument.ImportNode(dpi, true));
+                dokument.GetElementsByTagName("soapenv:Body").Item(0).FirstChild.AppendChild(dokument.ImportNode(signatureElement, true));
             }
             catch (Exception e)
             {
