@@ -64,8 +64,7 @@ namespace RalvoMex.UBL
             IssueDateType issuedate = new IssueDateType();
             // Convert.ToDateTime yields midnight with DateTimeKind.Unspecified. The string is
             // parsed with the current thread culture.
-            DateTime dt = Convert.ToDateTime("2023-09-01");
-            issuedate.Value = dt; ir.IssueDate = issuedate;
+            issuedate.Value = Convert.ToDateTime("2023-09-01"); ir.IssueDate = issuedate;
 
             //5. Šifra vrste dokumenta
             InvoiceTypeCodeType invoicetypecode = new InvoiceTypeCodeType();
@@ -112,13 +111,11 @@ namespace RalvoMex.UBL
             TaxPointDateType taxDate = new TaxPointDateType();
             // The tax point date equals the issue date. The due date is 30 days later, from
             // 2023-09-01 to 2023-10-01.
-            DateTime dt2 = Convert.ToDateTime("2023-09-01");
-            taxDate.Value = dt2; ir.TaxPointDate = taxDate;
+            taxDate.Value = Convert.ToDateTime("2023-09-01"); ir.TaxPointDate = taxDate;
 
             //9.2 Datum dospijeća
             DueDateType dueDate = new DueDateType();
-            DateTime dueTime = Convert.ToDateTime("2023-10-01");
-            dueDate.Value = dueTime;
+            dueDate.Value = Convert.ToDateTime("2023-10-01");
             ir.DueDate = dueDate;
 
             //10. Podaci o prodavatelju
